@@ -29,10 +29,23 @@ namespace AnonymCoreLibCZ
             ICandDICNumbers = 2048,
             Emails = 4096,
             DataBoxNumbers = 8192,
-            MonetaryAmounts = 16384, // not yet implemented
-            Companies = 32768,       // not yet implemented
+            MonetaryAmounts = 16384, // found by AnonymCoreLibCZExtended
+            Companies = 32768,       // found by AnonymCoreLibCZExtended
             useWhiteList = 65536,
             useBlackList = 131072,
+            Email = Emails,
+            TelephoneNumber = PhoneNumbers,
+            AddressCZ = Addresses,
+            IdCZ = IdCardsNumbers,
+            Ammount = MonetaryAmounts,
+            CompanyCZ = Companies,
+            Time = 262144,
+            Date = 524288,
+            MonthsYears = 1048576,
+            DatesTextual = 2097152,
+            BankAccountCZ = 4194304,
+            IBAN = 8388608,
+            WebAdress = 16777216,
         }
         public static readonly AnonymizerCZ.AnonymOptions defaultJusticeAnonymOptions = AnonymizerCZ.AnonymOptions.Names | AnonymizerCZ.AnonymOptions.SkipNamesOfJudges | AnonymizerCZ.AnonymOptions.SingleNames |
                                                                                         AnonymizerCZ.AnonymOptions.SingleNamesExistingInLowerCase | AnonymizerCZ.AnonymOptions.RCs | AnonymizerCZ.AnonymOptions.MarkedText |
