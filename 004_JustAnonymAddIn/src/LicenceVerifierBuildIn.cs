@@ -5,6 +5,7 @@
  * still ahead. LicInfo2String defines the exact bytes that were signed, so its field order and
  * separators must not change.
  */
+using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Security;
 using System;

@@ -4,6 +4,9 @@ namespace JustAnonym_AddIn
     {
         internal Microsoft.Office.Tools.Ribbon.RibbonTab tabAutoAnonym;
         internal Microsoft.Office.Tools.Ribbon.RibbonGroup groupAnonymization;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnAnonym;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnSetUpApp;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnOaplikaci;
 
         private void InitializeComponent()
         {

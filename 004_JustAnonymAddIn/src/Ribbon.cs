@@ -42,7 +42,7 @@ namespace JustAnonym_AddIn
         /// value is swallowed, and whatever was assigned before it stays. For example, a missing
         /// BlackList keeps the options and white list just read and leaves the black list empty.
         /// </summary>
-        private AnonymCoreLibCZ.AnonymizerCZ.AnonymOptions SetAnonymOptions(
+        internal static AnonymCoreLibCZ.AnonymizerCZ.AnonymOptions SetAnonymOptions(
             out List<string> whiteList, out List<string> blackList)
         {
             whiteList = new List<string>();
@@ -144,7 +144,7 @@ namespace JustAnonym_AddIn
                 form.ProgressIndicator.IsBusy = true;
 
                 // Runs both analyzers one after another on the same text, options and lists.
-                // wordsToReplace1 and wordsToReplace2 are captured locals filled through ref, and
+                // wordsToReplace1 and wordsToReplace2 are captured locals filled through out, and
                 // they are read only in the continuation, after the task has ended.
                 Task.Factory
                     .StartNew(() =>
@@ -155,9 +155,9 @@ namespace JustAnonym_AddIn
                         List<string> grayList = null;
 
                         AnonymCoreLibCZ.AnonymizerCZ.FindStringsForAnonymization(
-                            inputText, anonymOptions, whiteList, blackList, ref wordsToReplace1, ref grayList);
+                            inputText, anonymOptions, whiteList, blackList, out wordsToReplace1, out grayList);
                         AnonymCoreLibCZExtended.AnonymizerCZExtended.FindStringsForAnonymization(
-                            inputText, anonymOptions, whiteList, blackList, ref wordsToReplace2, ref grayList);
+                            inputText, anonymOptions, whiteList, blackList, out wordsToReplace2, out grayList);
                     })
                     .ContinueWith(task =>
                     {
