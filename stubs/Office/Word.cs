@@ -63,11 +63,11 @@ namespace Microsoft.Office.Interop.Word
     public class Selection
     {
         internal Selection(Application application) { Find = new Find(application, this); }
-        public int Start { get; internal set; }
-        public int End { get; internal set; }
+        // where the selection ends: the next search starts there
+        internal int End { get; set; }
         public Find Find { get; }
 
-        public void HomeKey(object Unit, ref object Extend) { Start = End = 0; }
+        public void HomeKey(object Unit, ref object Extend) { End = 0; }
     }
 
     public class Find
@@ -103,10 +103,7 @@ namespace Microsoft.Office.Interop.Word
             if (!match.Success && WdFindWrap.wdFindContinue.Equals(Wrap))
                 match = pattern.Match(content.Text);
             if (match.Success)
-            {
-                selection.Start = match.Index;
                 selection.End = match.Index + match.Length;
-            }
             return match.Success;
         }
 
