@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using AnonymCoreLibCZ;
 using AnonymCoreLibCZExtended;
 using Xunit;
@@ -35,6 +36,15 @@ namespace Tests
                 "jan.novak@seznam.cz", "123456789", "12345678", "CZ12345678", "ab12cd3", "Horní Lhota"
             }.OrderBy(s => s), found.OrderBy(s => s));
             Assert.Equal(new[] { "Alfa Stavby s.r.o.", "12 500" }, foundExtended);
+        }
+
+        [Fact]
+        public void AmountRuleReturnsSoonAfterALongNumberWithNoCurrency()
+        {
+            var find = Task.Run(() => Find("Variabilní symbol 1234567890123456789012345678, dluh 12 500 Kč.", AnonymOptions.MonetaryAmounts));
+
+            Assert.True(find.Wait(10000));
+            Assert.Equal(new[] { "12 500" }, find.Result);
         }
 
         [Theory]

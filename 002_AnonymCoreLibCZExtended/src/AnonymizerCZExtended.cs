@@ -35,9 +35,9 @@ namespace AnonymCoreLibCZExtended
 
             if ((anonymOptions & AnonymCoreLibCZ.AnonymizerCZ.AnonymOptions.Ammount) != 0)
             {
-                string monthStringCZ = @"(Kč|korun|EUR|USD|GPB|PLN|HRK)";
+                string monthStringCZ = @"(Kč|korun|EUR|USD|GBP|PLN|HRK)";
 
-                MatchCollection mcAmmountThousandsCZ = Regex.Matches(inputText, @"(?<ammount>(\d+\s*\.*\,*)+[,-]*\s*)" + monthStringCZ, RegexOptions.Compiled | RegexOptions.IgnoreCase);
+                MatchCollection mcAmmountThousandsCZ = Regex.Matches(inputText, @"(?<ammount>(?>\d+\s*\.*\,*)+[,-]*\s*)" + monthStringCZ, RegexOptions.Compiled | RegexOptions.IgnoreCase);
                 foreach (Match mAmmountThousandsCZ in mcAmmountThousandsCZ)
                 {
                     matches.Add(mAmmountThousandsCZ.Groups["ammount"].Value.Trim());
