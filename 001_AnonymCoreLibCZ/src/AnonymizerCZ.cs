@@ -381,7 +381,7 @@ namespace AnonymCoreLibCZ
                                 Lenght = tmpAddress.Length
                             };
 
-                            j = 0;
+                            j = -1;
                         }
                     }
                 }
