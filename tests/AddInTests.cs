@@ -62,6 +62,19 @@ namespace Tests
         }
 
         [Fact]
+        public void AnonymizujStopsWhenTheStoredOptionsAreNotANumber()
+        {
+            using (RegistryKey regkey = Registry.CurrentUser.CreateSubKey("AutoAnonym\\mySettings"))
+            {
+                regkey.SetValue("AnonymOptions", "Names");
+                regkey.SetValue("WhiteList", "");
+                regkey.SetValue("BlackList", "");
+            }
+
+            Assert.Throws<InvalidDataException>(() => Ribbon.SetAnonymOptions(out List<string> whiteList, out List<string> blackList));
+        }
+
+        [Fact]
         public void KonfiguraceShowsTheDefaultsAndSavesWhatTheRibbonReadsNext()
         {
             Button("Konfigurace").PerformClick();

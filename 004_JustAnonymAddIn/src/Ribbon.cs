@@ -38,9 +38,8 @@ namespace JustAnonym_AddIn
 
         /// <summary>
         /// Builds analyzer settings from HKCU AutoAnonym\mySettings. With no key, it returns the
-        /// extended library's defaults and two empty lists. Otherwise, a failure while reading any
-        /// value is swallowed, and whatever was assigned before it stays. For example, a missing
-        /// BlackList keeps the options and white list just read and leaves the black list empty.
+        /// extended library's defaults and two empty lists. Otherwise, a value that is missing or of
+        /// another type throws an InvalidDataException that asks for the settings to be saved again.
         /// </summary>
         internal static AnonymCoreLibCZ.AnonymizerCZ.AnonymOptions SetAnonymOptions(
             out List<string> whiteList, out List<string> blackList)
@@ -73,7 +72,12 @@ namespace JustAnonym_AddIn
                         @"[\r\n]+", RegexOptions.Compiled));
                     blackList.Remove("");
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    throw new System.IO.InvalidDataException(
+                        "Uložené nastavení nelze načíst, uložte je znovu v menu Konfigurace.", ex);
+                }
+                finally { regkey.Close(); }
 
                 return anonymOptions;
             }
@@ -162,6 +166,13 @@ namespace JustAnonym_AddIn
                     .ContinueWith(task =>
                     {
                         form.ProgressIndicator.IsBusy = false;
+
+                        if (task.IsFaulted)
+                        {
+                            System.Windows.MessageBox.Show(task.Exception.InnerException.Message, "Chyba", MessageBoxButton.OK, MessageBoxImage.Error);
+                            form.Close();
+                            return;
+                        }
 
                         // Union keeps first-seen order and drops exact duplicates. For example,
                         // [Jan, Brno] and [Brno, Praha] give [Jan, Brno, Praha], so the check list

@@ -30,7 +30,20 @@ namespace JustAnonym_AddIn
             StartPosition = FormStartPosition.CenterScreen;
 
             // without the key, these are the defaults that the Ribbon then uses
-            AnonymOptions anonymOptions = Ribbon.SetAnonymOptions(out List<string> whiteList, out List<string> blackList);
+            AnonymOptions anonymOptions;
+            List<string> whiteList, blackList;
+            try
+            {
+                anonymOptions = Ribbon.SetAnonymOptions(out whiteList, out blackList);
+            }
+            catch (InvalidDataException ex)
+            {
+                // the defaults are shown, so that the settings can be saved again
+                MessageBox.Show(ex.Message, "Chyba", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                anonymOptions = AnonymCoreLibCZExtended.AnonymizerCZExtended.defaultAutoAnonymOptions;
+                whiteList = new List<string>();
+                blackList = new List<string>();
+            }
 
             // a check box a flag, under the name declared first for its value
             var panelOptions = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, Location = new Point(10, 10), Size = new Size(430, 320) };
