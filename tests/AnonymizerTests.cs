@@ -39,12 +39,12 @@ namespace Tests
         }
 
         [Fact]
-        public void AmountRuleReturnsSoonAfterALongNumberWithNoCurrency()
+        public async Task AmountRuleReturnsSoonAfterALongNumberWithNoCurrency()
         {
             var find = Task.Run(() => Find("Variabilní symbol 1234567890123456789012345678, dluh 12 500 Kč.", AnonymOptions.MonetaryAmounts));
 
-            Assert.True(find.Wait(10000));
-            Assert.Equal(new[] { "12 500" }, find.Result);
+            Assert.Same(find, await Task.WhenAny(find, Task.Delay(10000)));
+            Assert.Equal(new[] { "12 500" }, await find);
         }
 
         [Theory]
