@@ -35,15 +35,15 @@ namespace AnonymCoreLibCZExtended
 
             if ((anonymOptions & AnonymCoreLibCZ.AnonymizerCZ.AnonymOptions.Ammount) != 0)
             {
-                string monthStringCZ = @"(Kč|korun|EUR|USD|GBP|PLN|HRK)";
+                string currencyStringCZ = @"(Kč|korun|EUR|USD|GBP|PLN|HRK)";
 
-                MatchCollection mcAmmountThousandsCZ = Regex.Matches(inputText, @"(?<ammount>(?>\d+\s*\.*\,*)+[,-]*\s*)" + monthStringCZ, RegexOptions.Compiled | RegexOptions.IgnoreCase);
+                MatchCollection mcAmmountThousandsCZ = Regex.Matches(inputText, @"(?<ammount>(?>\d+\s*\.*\,*)+[,-]*\s*)" + currencyStringCZ, RegexOptions.Compiled | RegexOptions.IgnoreCase);
                 foreach (Match mAmmountThousandsCZ in mcAmmountThousandsCZ)
                 {
                     matches.Add(mAmmountThousandsCZ.Groups["ammount"].Value.Trim());
                 }
 
-                MatchCollection mcAmmountByWordsCZ = Regex.Matches(inputText, @"slovy\:?\s+(?<ammount>\S+)\s+" + monthStringCZ, RegexOptions.Compiled | RegexOptions.IgnoreCase);
+                MatchCollection mcAmmountByWordsCZ = Regex.Matches(inputText, @"slovy\:?\s+(?<ammount>\S+)\s+" + currencyStringCZ, RegexOptions.Compiled | RegexOptions.IgnoreCase);
                 foreach (Match mAmmountByWordsCZ in mcAmmountByWordsCZ)
                 {
                     matches.Add(mAmmountByWordsCZ.Groups["ammount"].Value.Trim());
