@@ -134,8 +134,7 @@ namespace AnonymCoreLibCZExtended
 
             foreach (string foundCompany in foundCompanies)
             {
-                string foundCompanyReplaced = Regex.Escape(foundCompany);
-                MatchCollection wholeCompanyCollection = Regex.Matches(inputText, @"\b(?<company>" + foundCompanyReplaced + @"(\,*\s*)" + suffixBuilder.ToString() + ")");
+                MatchCollection wholeCompanyCollection = Regex.Matches(inputText, @"\b(?<company>" + Regex.Escape(foundCompany) + @"(\,*\s*)" + suffixBuilder.ToString() + ")");
                 foreach (Match wholeCompanyMatch in wholeCompanyCollection)
                 {
                     string wholeCompany = wholeCompanyMatch.Groups["company"].Value.Trim();
