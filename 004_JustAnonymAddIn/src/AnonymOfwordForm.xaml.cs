@@ -80,7 +80,7 @@ namespace JustAnonym_AddIn
             int i;
             string strToAnonym;
 
-            Application anonymWord1 = Globals.ThisAddIn.Application;
+            Application wordApp = Globals.ThisAddIn.Application;
 
             for (i = 0; i < NumberOfitems; i++)
             {
@@ -91,7 +91,7 @@ namespace JustAnonym_AddIn
                     // Case and whole-word matching are both on. For example, "Novák" is not
                     // replaced inside "Nováková" or in "NOVÁK", which is the same matching used
                     // when the items were highlighted.
-                    ReplaceInWord.ReplaceFoundStringsInDoc(anonymWord1, strToAnonym, true, true); ;
+                    ReplaceInWord.ReplaceFoundStringsInDoc(wordApp, strToAnonym, true, true); ;
                 }
             }
             this.Close();
@@ -108,26 +108,26 @@ namespace JustAnonym_AddIn
             int i;
             object missing = System.Type.Missing;
 
-            Application anonymWord1 = Globals.ThisAddIn.Application;
-            Selection selecT1 = anonymWord1.Selection;
+            Application wordApp = Globals.ThisAddIn.Application;
+            Selection selecT1 = wordApp.Selection;
             object objUnit = Microsoft.Office.Interop.Word.WdUnits.wdStory;
             object objMissing = System.Type.Missing;
             // Returns to the story start and removes the previous pass's highlights, so an item
             // that has just been unticked does not keep its green.
             selecT1.HomeKey(objUnit, ref objMissing);
-            anonymWord1.Selection.Find.ClearHitHighlight();
-            anonymWord1.Selection.Find.ClearFormatting();
+            wordApp.Selection.Find.ClearHitHighlight();
+            wordApp.Selection.Find.ClearFormatting();
             for (i = 0; i < NumberOfitems; i++)
             {
                 CheckedListItem selectedItem = checkedListBox1.Items[i] as CheckedListItem;
                 if (selectedItem.IsChecked)
                 {
-                    anonymWord1.Options.DefaultHighlightColorIndex = WdColorIndex.wdGreen;
-                    Selection selec1 = anonymWord1.Selection;
+                    wordApp.Options.DefaultHighlightColorIndex = WdColorIndex.wdGreen;
+                    Selection selec1 = wordApp.Selection;
                     objUnit = Microsoft.Office.Interop.Word.WdUnits.wdStory;
                     objMissing = System.Type.Missing;
                     selec1.HomeKey(objUnit, ref objMissing);
-                    Find fnd1 = anonymWord1.Selection.Find;
+                    Find fnd1 = wordApp.Selection.Find;
                     // The names are reused and do not describe their contents. objMissing carries
                     // the search text, and objUnit and objUnit1 are the highlight and text colour,
                     // left missing. objUnit2 and objUnit3 are MatchCase and MatchWholeWord set to
@@ -159,12 +159,12 @@ namespace JustAnonym_AddIn
                 {
                     // Same call layout as the ticked branch; only the default colour set here
                     // differs.
-                    anonymWord1.Options.DefaultHighlightColorIndex = WdColorIndex.wdRed;
-                    Selection selec2 = anonymWord1.Selection;
+                    wordApp.Options.DefaultHighlightColorIndex = WdColorIndex.wdRed;
+                    Selection selec2 = wordApp.Selection;
                     objUnit = Microsoft.Office.Interop.Word.WdUnits.wdStory;
                     objMissing = System.Type.Missing;
                     selec2.HomeKey(objUnit, ref objMissing);
-                    Find fnd2 = anonymWord1.Selection.Find;
+                    Find fnd2 = wordApp.Selection.Find;
                     objMissing = selectedItem.Name as object;
                     objUnit = missing as object;
                     object objUnit1 = missing as object;
@@ -201,9 +201,9 @@ namespace JustAnonym_AddIn
             {
                 CheckedListItem selectedItem = e.Item as CheckedListItem;
 
-                Application anonymWord1 = Globals.ThisAddIn.Application;
+                Application wordApp = Globals.ThisAddIn.Application;
                 WordHighlightColor();
-                Find fnd1 = anonymWord1.Selection.Find;
+                Find fnd1 = wordApp.Selection.Find;
                 object objMissing = selectedItem.Name as object;
                 // MatchCase and MatchWholeWord are left missing in this search, unlike in the
                 // highlight and replace calls. Word's current Find settings therefore apply, and
@@ -240,14 +240,14 @@ namespace JustAnonym_AddIn
         /// </summary>
         private void AnonymOfWordForm_Closed(object sender, EventArgs e)
         { //Clear highlights in document on form closing
-            Application anonymWord1 = Globals.ThisAddIn.Application;
+            Application wordApp = Globals.ThisAddIn.Application;
 
-            Selection selec1 = anonymWord1.Selection;
+            Selection selec1 = wordApp.Selection;
             object objUnit = Microsoft.Office.Interop.Word.WdUnits.wdStory;
             object objMissing = System.Type.Missing;
             selec1.HomeKey(objUnit, ref objMissing);
-            anonymWord1.Selection.Find.ClearHitHighlight();
-            anonymWord1.Selection.Find.ClearFormatting();
+            wordApp.Selection.Find.ClearHitHighlight();
+            wordApp.Selection.Find.ClearFormatting();
         }
 
         /// <summary>
