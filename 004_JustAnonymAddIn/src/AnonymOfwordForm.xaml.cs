@@ -109,12 +109,10 @@ namespace JustAnonym_AddIn
             object missing = System.Type.Missing;
 
             Application wordApp = Globals.ThisAddIn.Application;
-            Selection selecT1 = wordApp.Selection;
             object objUnit = Microsoft.Office.Interop.Word.WdUnits.wdStory;
-            object objMissing = System.Type.Missing;
             // Returns to the story start and removes the previous pass's highlights, so an item
             // that has just been unticked does not keep its green.
-            selecT1.HomeKey(objUnit, ref objMissing);
+            wordApp.Selection.HomeKey(objUnit, ref missing);
             wordApp.Selection.Find.ClearHitHighlight();
             wordApp.Selection.Find.ClearFormatting();
             for (i = 0; i < NumberOfitems; i++)
@@ -123,69 +121,26 @@ namespace JustAnonym_AddIn
                 if (selectedItem.IsChecked)
                 {
                     wordApp.Options.DefaultHighlightColorIndex = WdColorIndex.wdGreen;
-                    Selection selec1 = wordApp.Selection;
-                    objUnit = Microsoft.Office.Interop.Word.WdUnits.wdStory;
-                    objMissing = System.Type.Missing;
-                    selec1.HomeKey(objUnit, ref objMissing);
-                    Find fnd1 = wordApp.Selection.Find;
-                    // The names are reused and do not describe their contents. objMissing carries
-                    // the search text, and objUnit and objUnit1 are the highlight and text colour,
-                    // left missing. objUnit2 and objUnit3 are MatchCase and MatchWholeWord set to
-                    // true, and the other fifteen fill HitHighlight's remaining optional by-ref
-                    // parameters.
-                    objMissing = selectedItem.Name as object;
-                    objUnit = missing as object;
-                    object objUnit1 = missing as object;
-                    object objUnit2 = true as object;
-                    object objUnit3 = true as object;
-                    object objUnit4 = System.Type.Missing as object;
-                    object objUnit5 = System.Type.Missing as object;
-                    object objUnit6 = System.Type.Missing as object;
-                    object objUnit7 = System.Type.Missing as object;
-                    object objUnit8 = System.Type.Missing as object;
-                    object objUnit9 = System.Type.Missing as object;
-                    object objUnit10 = System.Type.Missing as object;
-                    object objUnit11 = System.Type.Missing as object;
-                    object objUnit12 = System.Type.Missing as object;
-                    object objUnit13 = System.Type.Missing as object;
-                    object objUnit14 = System.Type.Missing as object;
-                    object objUnit15 = System.Type.Missing as object;
-                    object objUnit16 = System.Type.Missing as object;
-                    object objUnit17 = System.Type.Missing as object;
-                    object objUnit18 = System.Type.Missing as object;
-                    fnd1.HitHighlight(ref objMissing, ref objUnit, ref objUnit1, ref objUnit2, ref objUnit3, ref objUnit4, ref objUnit5, ref objUnit6, ref objUnit7, ref objUnit8, ref objUnit9, ref objUnit10, ref objUnit11, ref objUnit12, ref objUnit13, ref objUnit14, ref objUnit15, ref objUnit16, ref objUnit17, ref objUnit18);
+                    wordApp.Selection.HomeKey(objUnit, ref missing);
+                    object findText = selectedItem.Name;
+                    object matchCase = true;
+                    object matchWholeWord = true;
+                    wordApp.Selection.Find.HitHighlight(ref findText, ref missing, ref missing, ref matchCase, ref matchWholeWord,
+                        ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing,
+                        ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
                 }
                 else
                 {
                     // Same call layout as the ticked branch; only the default colour set here
                     // differs.
                     wordApp.Options.DefaultHighlightColorIndex = WdColorIndex.wdRed;
-                    Selection selec2 = wordApp.Selection;
-                    objUnit = Microsoft.Office.Interop.Word.WdUnits.wdStory;
-                    objMissing = System.Type.Missing;
-                    selec2.HomeKey(objUnit, ref objMissing);
-                    Find fnd2 = wordApp.Selection.Find;
-                    objMissing = selectedItem.Name as object;
-                    objUnit = missing as object;
-                    object objUnit1 = missing as object;
-                    object objUnit2 = true as object;
-                    object objUnit3 = true as object;
-                    object objUnit4 = System.Type.Missing as object;
-                    object objUnit5 = System.Type.Missing as object;
-                    object objUnit6 = System.Type.Missing as object;
-                    object objUnit7 = System.Type.Missing as object;
-                    object objUnit8 = System.Type.Missing as object;
-                    object objUnit9 = System.Type.Missing as object;
-                    object objUnit10 = System.Type.Missing as object;
-                    object objUnit11 = System.Type.Missing as object;
-                    object objUnit12 = System.Type.Missing as object;
-                    object objUnit13 = System.Type.Missing as object;
-                    object objUnit14 = System.Type.Missing as object;
-                    object objUnit15 = System.Type.Missing as object;
-                    object objUnit16 = System.Type.Missing as object;
-                    object objUnit17 = System.Type.Missing as object;
-                    object objUnit18 = System.Type.Missing as object;
-                    fnd2.HitHighlight(ref objMissing, ref objUnit, ref objUnit1, ref objUnit2, ref objUnit3, ref objUnit4, ref objUnit5, ref objUnit6, ref objUnit7, ref objUnit8, ref objUnit9, ref objUnit10, ref objUnit11, ref objUnit12, ref objUnit13, ref objUnit14, ref objUnit15, ref objUnit16, ref objUnit17, ref objUnit18);
+                    wordApp.Selection.HomeKey(objUnit, ref missing);
+                    object findText = selectedItem.Name;
+                    object matchCase = true;
+                    object matchWholeWord = true;
+                    wordApp.Selection.Find.HitHighlight(ref findText, ref missing, ref missing, ref matchCase, ref matchWholeWord,
+                        ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing,
+                        ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
                 }
             }
         }
@@ -203,28 +158,16 @@ namespace JustAnonym_AddIn
 
                 Application wordApp = Globals.ThisAddIn.Application;
                 WordHighlightColor();
-                Find fnd1 = wordApp.Selection.Find;
-                object objMissing = selectedItem.Name as object;
+                object findText = selectedItem.Name;
                 // MatchCase and MatchWholeWord are left missing in this search, unlike in the
                 // highlight and replace calls. Word's current Find settings therefore apply, and
                 // the selected hit can be part of a longer word.
-                object objUnit = System.Type.Missing as object;
-                object objUnit1 = System.Type.Missing as object;
-                object objUnit2 = System.Type.Missing as object;
-                object objUnit3 = System.Type.Missing as object;
-                object objUnit4 = System.Type.Missing as object;
-                // In Execute's parameter order, objUnit5 is Forward and objUnit6 is Wrap.
+                object missing = System.Type.Missing;
                 // wdFindContinue lets the search go on past the end of the story if needed.
-                object objUnit5 = true as object;
-                object objUnit6 = Microsoft.Office.Interop.Word.WdFindWrap.wdFindContinue as object;
-                object objUnit7 = System.Type.Missing as object;
-                object objUnit8 = System.Type.Missing as object;
-                object objUnit9 = System.Type.Missing as object;
-                object objUnit10 = System.Type.Missing as object;
-                object objUnit11 = System.Type.Missing as object;
-                object objUnit12 = System.Type.Missing as object;
-                object objUnit13 = System.Type.Missing as object;
-                fnd1.Execute(ref objMissing, ref objUnit, ref objUnit1, ref objUnit2, ref objUnit3, ref objUnit4, ref objUnit5, ref objUnit6, ref objUnit7, ref objUnit8, ref objUnit9, ref objUnit10, ref objUnit11, ref objUnit12, ref objUnit13);
+                object forward = true;
+                object wrap = Microsoft.Office.Interop.Word.WdFindWrap.wdFindContinue;
+                wordApp.Selection.Find.Execute(ref findText, ref missing, ref missing, ref missing, ref missing, ref missing,
+                    ref forward, ref wrap, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing);
             }
         }
 
@@ -242,10 +185,9 @@ namespace JustAnonym_AddIn
         { //Clear highlights in document on form closing
             Application wordApp = Globals.ThisAddIn.Application;
 
-            Selection selec1 = wordApp.Selection;
             object objUnit = Microsoft.Office.Interop.Word.WdUnits.wdStory;
             object objMissing = System.Type.Missing;
-            selec1.HomeKey(objUnit, ref objMissing);
+            wordApp.Selection.HomeKey(objUnit, ref objMissing);
             wordApp.Selection.Find.ClearHitHighlight();
             wordApp.Selection.Find.ClearFormatting();
         }
