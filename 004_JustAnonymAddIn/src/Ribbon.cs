@@ -125,10 +125,9 @@ namespace JustAnonym_AddIn
                 String inputText = wordApp.ActiveDocument.Content.Text;
                 object missing = Type.Missing;
 
-                Microsoft.Office.Interop.Word.Selection selec2 = wordApp.Selection;
                 object objHomeUnit = Microsoft.Office.Interop.Word.WdUnits.wdStory;
                 object objHomeExtend = Type.Missing;
-                selec2.HomeKey(objHomeUnit, ref objHomeExtend);
+                wordApp.Selection.HomeKey(objHomeUnit, ref objHomeExtend);
 
                 // Shown before the analysis starts so the busy indicator is visible while it runs.
                 AnonymOfwordForm form = new AnonymOfwordForm();
@@ -189,31 +188,13 @@ namespace JustAnonym_AddIn
                                 // and MatchWholeWord set to true, the same flags
                                 // WordHighlightColor and the replacement use, so what is coloured
                                 // here is what OK will overwrite.
-                                Microsoft.Office.Interop.Word.Find fnd1 = wordApp.Selection.Find;
-                                object objMissing = item as object;
-                                object objUnit = missing as object;
-                                object objUnit1 = missing as object;
-                                object objUnit2 = true as object;
-                                object objUnit3 = true as object;
-                                object objUnit4 = Type.Missing as object;
-                                object objUnit5 = Type.Missing as object;
-                                object objUnit6 = Type.Missing as object;
-                                object objUnit7 = Type.Missing as object;
-                                object objUnit8 = Type.Missing as object;
-                                object objUnit9 = Type.Missing as object;
-                                object objUnit10 = Type.Missing as object;
-                                object objUnit11 = Type.Missing as object;
-                                object objUnit12 = Type.Missing as object;
-                                object objUnit13 = Type.Missing as object;
-                                object objUnit14 = Type.Missing as object;
-                                object objUnit15 = Type.Missing as object;
-                                object objUnit16 = Type.Missing as object;
-                                object objUnit17 = Type.Missing as object;
-                                object objUnit18 = Type.Missing as object;
-                                fnd1.HitHighlight(ref objMissing, ref objUnit, ref objUnit1, ref objUnit2, ref objUnit3,
-                                    ref objUnit4, ref objUnit5, ref objUnit6, ref objUnit7, ref objUnit8, ref objUnit9,
-                                    ref objUnit10, ref objUnit11, ref objUnit12, ref objUnit13, ref objUnit14, ref objUnit15,
-                                    ref objUnit16, ref objUnit17, ref objUnit18);
+                                object findText = item;
+                                object matchCase = true;
+                                object matchWholeWord = true;
+                                wordApp.Selection.Find.HitHighlight(ref findText, ref missing, ref missing, ref matchCase,
+                                    ref matchWholeWord, ref missing, ref missing, ref missing, ref missing, ref missing,
+                                    ref missing, ref missing, ref missing, ref missing, ref missing, ref missing, ref missing,
+                                    ref missing, ref missing, ref missing);
                             }
                         }
 
