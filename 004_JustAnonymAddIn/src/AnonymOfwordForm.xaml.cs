@@ -51,8 +51,6 @@ namespace JustAnonym_AddIn
         /// </summary>
         public void AddItemCHLB(List<string> wordsToReplace)
         {
-            int i = 0;
-
             ItemsList = new List<CheckedListItem>();
             NumberOfitems = 0;
 
@@ -63,7 +61,7 @@ namespace JustAnonym_AddIn
             foreach (string item in wordsToReplace)
             {
                 ItemsList.Add(new CheckedListItem() { Id = 0, Name = item, IsChecked = true });
-                i++; NumberOfitems++;
+                NumberOfitems++;
             }
             checkedListBox1.ItemsSource = ItemsList;
             ReadItems = false;
@@ -91,7 +89,7 @@ namespace JustAnonym_AddIn
                     // Case and whole-word matching are both on. For example, "Novák" is not
                     // replaced inside "Nováková" or in "NOVÁK", which is the same matching used
                     // when the items were highlighted.
-                    ReplaceInWord.ReplaceFoundStringsInDoc(wordApp, strToAnonym, true, true); ;
+                    ReplaceInWord.ReplaceFoundStringsInDoc(wordApp, strToAnonym, true, true);
                 }
             }
             this.Close();
