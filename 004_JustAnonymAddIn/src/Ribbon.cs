@@ -142,8 +142,7 @@ namespace JustAnonym_AddIn
                     new System.Windows.Forms.WindowsFormsSynchronizationContext()); //Windows.Forms.dll have to be reference
 
                 form.ProgressIndicator.Background = form.Background;
-                form.ProgressIndicator.BusyContent = string.Format(
-                    "Probíhá detailní analýza textu, prosím čekejte ...");
+                form.ProgressIndicator.BusyContent = "Probíhá detailní analýza textu, prosím čekejte ...";
                 form.ProgressIndicator.IsBusy = true;
 
                 // Runs both analyzers one after another on the same text, options and lists.
@@ -213,7 +212,7 @@ namespace JustAnonym_AddIn
         {
             var programVersion = Assembly.GetExecutingAssembly().GetName().Version;
             MessageBox.Show(GetAppTitle() + Environment.NewLine + Environment.NewLine + "Verze: " + programVersion +
-                            Environment.NewLine + Environment.NewLine + GetAssemblyCopyright.ToString(), "O aplikaci",
+                            Environment.NewLine + Environment.NewLine + GetAssemblyCopyright, "O aplikaci",
                 System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
         }
 
